@@ -28,7 +28,7 @@ namespace RadRaygun
         public static void Initialize(ContentManager content)
         {
             infoPanel = content.Load<Texture2D>(@"AchievementPanel");
-            font = content.Load<SpriteFont>(@"visitor");
+            font = content.Load<SpriteFont>(@"Visitor");
         }
 
         public static void SetMessage(string msg)

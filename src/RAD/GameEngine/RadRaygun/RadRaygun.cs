@@ -220,6 +220,8 @@ namespace RadRaygun
             SystemMessage.Initialize(Content);
 
   
+            GameManager.PauseMenu.MenuItems.Add("SAVE", () => { SaveGameState(); });
+            GameManager.PauseMenu.MenuItems.Add("LOAD", () => { LoadGameState(); });
             GameManager.PauseMenu.MenuItems.Add("QUIT", () => {this.Exit();});
 
      
