@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using GameEngine;
+using GameEngine.Cutscenes;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
@@ -60,6 +61,26 @@ namespace RadRaygun.Tests
         {
             Frames(1, key);
             Frames(1);
+        }
+
+        /// <summary>
+        /// GAME START from the main menu with a new player, past the cutscene
+        /// </summary>
+        public void StartGame()
+        {
+            GameManager.player = new Player();
+            GameManager.PauseMenuLevelsForm = new LevelsForm();
+            ((Menu)Field("mainMenu")).MenuItems["GAME START"]();
+            SkipCutscene();
+        }
+
+        public static void SkipCutscene()
+        {
+            while (!CutsceneManager.CutsceneIsDone)
+            {
+                Frames(40);
+                Press(Keys.Enter);
+            }
         }
 
         public void Dispose()

@@ -81,7 +81,7 @@ namespace GameEngine
 
         public Rectangle Bounds
         {
-            get { return new Rectangle((int)Position.X, (int)Position.Y, Width, Height); }
+            get { return new Rectangle((int)Position.X, (int)System.Math.Ceiling(Position.Y), Width, Height); }
         }
 
         /// <summary>
