@@ -1,3 +1,4 @@
+using System.Linq;
 using GameEngine;
 using GameEngine.Cutscenes;
 using Microsoft.Xna.Framework;
@@ -110,6 +111,28 @@ namespace RadRaygun.Tests
             GameFixture.Frames(1, Keys.Left, Keys.C);
             Assert.True(player.Position.X < x - 10);
             Assert.False(player.FacingLeft);
+        }
+
+        [Fact]
+        public void ShotsAimOnlyWithArcAimAndFallOnlyWithArcShot()
+        {
+            Player player = GameManager.player;
+            GameFixture.Frames(30);
+            GameFixture.Frames(1, Keys.Up, Keys.X);
+            GameFixture.Frames(5);
+            Assert.Equal(0, player.Shots[0].Velocity.Y);
+
+            player.ArcAimEnabled = true;
+            GameFixture.Frames(1, Keys.Down, Keys.X);
+            Assert.True(player.Shots.Last().Velocity.Y > 0);
+
+            player.ArcShotEnabled = true;
+            GameFixture.Frames(1);
+            GameFixture.Press(Keys.X);
+            Shot shot = player.Shots.Last();
+            float launch = shot.Velocity.Y;
+            GameFixture.Frames(5);
+            Assert.True(shot.Velocity.Y > launch);
         }
 
         [Fact]

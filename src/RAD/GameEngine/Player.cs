@@ -6,31 +6,13 @@ using Microsoft.Xna.Framework.Input;
 
 namespace GameEngine
 {
-    public class Player
+    /// <summary>
+    /// The player: his saved progress (defeated bosses, mods, health) is the GameData he extends
+    /// </summary>
+    public class Player : GameData
     {
-        // Defeated bosses
-        public bool KilledMadDonna;
-        public bool KilledT72;
-        public bool KilledBerlinWall;
-        public bool KilledPunkRawk;
-        public bool KilledMedved;
-
-        // Mods
-        public bool DoubleJumpEnabled;
-        public bool DashSlideEnabled;
-        public bool DashBackEnabled;
-        public bool DashAirEnabled;
-        public bool JetPackEnabled;
-        public bool ArcShotEnabled;
-        public bool ArcAimEnabled;
-
-        // Health management
-        public int MaxHitPoints = 16;
         public int ArmorMaxHitPoints = 24;
         public int HitPoints = 16;
-        public int EnergyCellCount = 0;
-        public bool ArmorUpgradeEnabled;
-        public int DamagePoints = 1;
         public const int StartingLives = 3;
         public int Lives = StartingLives;
 
@@ -75,6 +57,8 @@ namespace GameEngine
 
         public Player()
         {
+            MaxHitPoints = 16;
+            DamagePoints = 1;
             AssignableButtons = LoadButtons();
             SoundsMuted = LoadSounds();
         }
@@ -217,6 +201,8 @@ namespace GameEngine
                     shot.Velocity.Y = -shotSpeed / 2;
                 else if (ArcAimEnabled && aimDown)
                     shot.Velocity.Y = shotSpeed / 2;
+                else if (ArcShotEnabled)
+                    shot.Velocity.Y = -shotSpeed / 2;
                 shot.Arc = ArcShotEnabled;
                 Shots.Add(shot);
             }
