@@ -38,6 +38,11 @@ namespace RadRaygun.Tests
             typeof(RadRaygun).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Game, value);
         }
 
+        public void SetScreen(string screen)
+        {
+            SetField("CurrentScreen", Enum.Parse(Field("CurrentScreen").GetType(), screen));
+        }
+
         public static object StaticField(Type type, string name)
         {
             return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

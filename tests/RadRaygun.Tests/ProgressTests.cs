@@ -65,7 +65,7 @@ namespace RadRaygun.Tests
             try
             {
                 GameManager.LoadStage("MOSCOW");
-                fixture.SetField("CurrentScreen", fixture.Field("CurrentScreen").GetType().GetField("Game").GetValue(null));
+                fixture.SetScreen("Game");
                 BeatBoss();
                 Assert.True(GameManager.player.KilledMedved);
                 Assert.True(GameManager.GameIsOver);
@@ -95,7 +95,7 @@ namespace RadRaygun.Tests
             GameManager.player.KilledMadDonna = false;
             GameManager.LoadStage("BERLIN");
             Assert.True(GameManager.TrialIsOver);
-            fixture.SetField("CurrentScreen", fixture.Field("CurrentScreen").GetType().GetField("Game").GetValue(null));
+            fixture.SetScreen("Game");
             fixture.Game.RunOneFrame();
             Assert.Equal("BuyNow", fixture.Field("CurrentScreen").ToString());
 

@@ -156,7 +156,7 @@ namespace RadRaygun.Tests
             GameFixture.Frames(2);
             Assert.Equal(-1, player.Lives);
 
-            fixture.SetField("CurrentScreen", fixture.Field("CurrentScreen").GetType().GetField("GameOver").GetValue(null));
+            fixture.SetScreen("GameOver");
             ((Menu)fixture.Field("GameOverMenu")).MenuItems["CONTINUE"]();
             Assert.Equal(Player.StartingLives, player.Lives);
             Assert.Equal(start, player.Position);

@@ -118,7 +118,6 @@ namespace GameEngine
         public static void ClearCurrentMap()
         {
             MapHandler.MapTiles = null;
-            player.Shots.Clear();
             stageTitleTime = 0;
             Paused = false;
             ShowingLevelsForm = false;
