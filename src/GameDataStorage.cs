@@ -100,7 +100,8 @@ namespace RadRaygun
             if (result != null && result.IsCompleted)
             {
                 storageDevice = StorageDevice.EndShowSelector(result);
-                SaveToDevice();
+                if (storageDevice != null)
+                    SaveToDevice();
             }
         }
 
@@ -109,7 +110,8 @@ namespace RadRaygun
             if (result != null && result.IsCompleted)
             {
                 storageDevice = StorageDevice.EndShowSelector(result);
-                LoadFromDevice();
+                if (storageDevice != null)
+                    LoadFromDevice();
             }
         }
     }

@@ -111,6 +111,13 @@ namespace RadRaygun.Tests
             GameFixture.Frames(1, Keys.Left, Keys.C);
             Assert.True(player.Position.X < x - 10);
             Assert.False(player.FacingLeft);
+
+            GameFixture.Frames(20);
+            GameFixture.Frames(1, Keys.Left);
+            x = player.Position.X;
+            GameFixture.Frames(1, Keys.Left, Keys.C);
+            Assert.True(player.Position.X < x - 10);
+            Assert.False(player.FacingLeft);
         }
 
         [Fact]

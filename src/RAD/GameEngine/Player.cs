@@ -51,6 +51,8 @@ namespace GameEngine
         private int dashTimeTotal = 250;
         private int dashTime = 0;
         private int dashDirection = 0;
+        private int backDashTimeTotal = 150;
+        private int backDashTime = 0;
         private bool usedDoubleJump = false;
         private int invulnerableTimeTotal = 1000;
         public int InvulnerableTime = 0;
@@ -134,12 +136,18 @@ namespace GameEngine
 
             if (InvulnerableTime > 0)
                 InvulnerableTime -= ms;
+            if (backDashTime > 0)
+                backDashTime -= ms;
 
-            // Dash: back when holding away from where he faces, a slide on the ground, else in the air
+            // Dash: back when holding away from where he faces (or faced until he turned just now, as holding
+            // a direction turns him), a slide on the ground, else in the air
             if (dashTime <= 0 && pressed("Dash", Keys.C))
             {
-                if (OnGround && move == -facing && DashBackEnabled)
-                    dashDirection = -facing;
+                if (OnGround && move != 0 && (move == -facing || backDashTime > 0) && DashBackEnabled)
+                {
+                    dashDirection = move;
+                    FacingLeft = move > 0;
+                }
                 else if (OnGround && DashSlideEnabled || !OnGround && DashAirEnabled)
                     dashDirection = facing;
                 else
@@ -157,8 +165,11 @@ namespace GameEngine
             else
             {
                 Velocity.X = move * runSpeed;
-                if (move != 0)
+                if (move != 0 && FacingLeft != (move < 0))
+                {
                     FacingLeft = move < 0;
+                    backDashTime = backDashTimeTotal;
+                }
             }
 
             // Jump, and a second one in the air with the double jump
