@@ -749,12 +749,12 @@ namespace RadRaygun
             }
             else if (CurrentScreen == Screen.GameOver)
             {
-                spriteBatch.Draw(GameOverScreen, new Rectangle(0, 0, 1280, 720), Color.White);
+                spriteBatch.Draw(GameOverScreen, new Rectangle(0, 0, SCREEN_WIDTH, SCREEN_HEIGHT), Color.White);
                 GameOverMenu.Draw(ref spriteBatch, ref visitor);
             }
             else if (CurrentScreen == Screen.BuyNow)
             {
-                spriteBatch.Draw(BuyScreen, new Rectangle(0, 0, 1280, 720), Color.White);
+                spriteBatch.Draw(BuyScreen, new Rectangle(0, 0, SCREEN_WIDTH, SCREEN_HEIGHT), Color.White);
             }
             else if (CurrentScreen == Screen.Credits)
             {
@@ -764,7 +764,7 @@ namespace RadRaygun
                 int y = 0;
                 foreach (string s in credits)
                 {                  
-                    spriteBatch.DrawString(visitor, s, new Vector2(80, CreditsY + y), new Color(188, 208, 159));
+                    spriteBatch.DrawString(visitor, s, new Vector2(80, CreditsY + y), Shade3);
                     y += 24;
                 }
 
@@ -781,12 +781,12 @@ namespace RadRaygun
 
                 spriteBatch.Draw(TitleScreenForegroundDC, new Rectangle(SCREEN_WIDTH / 2 - 356 / 2, -100, 356 * 2, 1042 * 2), Color.White);
                 spriteBatch.Draw(TitleScreenRad, new Rectangle(SCREEN_WIDTH / 2 - 356 / 2 + 252+96, 384, 96, 92), Color.White);
-                spriteBatch.Draw(pixel, new Rectangle(0, 0, 1280, 150), Shade1);
-                spriteBatch.Draw(pixel, new Rectangle(0, 570, 1280, 150), Shade1);
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, SCREEN_WIDTH, 150), Shade1);
+                spriteBatch.Draw(pixel, new Rectangle(0, 570, SCREEN_WIDTH, 150), Shade1);
             }
 
             SystemMessage.Draw(ref spriteBatch);
-            spriteBatch.Draw(GridOverlay, new Rectangle(0, 0, 1280, 720), MapHandler.Hue);
+            spriteBatch.Draw(GridOverlay, new Rectangle(0, 0, SCREEN_WIDTH, SCREEN_HEIGHT), MapHandler.Hue);
             spriteBatch.End();
             base.Draw(gameTime);
         }
